@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.Rendering;
+using Microsoft.EntityFrameworkCore;
+using misatix.Data;
+using misatix.Entities;
+using misatix.Enums;
+using misatix.Helpers;
+
+namespace misatix.Controllers
+{
+    [Authorize]
+    public class HomeController : Controller
+    {
+        private readonly MisatixDbContext _context;
+
+        public HomeController(MisatixDbContext context)
+        {
+            _context = context;
+        }
+
+        public async Task<IActionResult> Index(int? id, ProgramType? program)
+        {
+            ViewBag.id = id;
+            ViewBag.program = program;
+            // Everything is loaded first and the options are built in memory, because the list
+            // text formatting cannot be translated to SQL.
+            var list = (await _context.Students.Include(a => a.GoodWorkmanships).ThenInclude(g => g.GoodWorkmanshipCourse).ThenInclude(gc => gc.Course)
+                .Include(a => a.Qalames).ThenInclude(q => q.QalameCourse)
+
+                .Include(a => a.ContinueEducations).ThenInclude(c => c.ContinueEducationGroup)
+                .Include(a => a.Projects).ToListAsync()).SelectMany(s =>
+             {
+                 // Each student yields one option per programme they hold, at most five, and
+                 // students with no enrolment yield none. Only the first enrolment of each kind is
+                 // shown.
+                 var items = new List<SelectListItem>();
+                 if (s.Qalames.Any())
+                 {
+                     var item = s.Qalames.FirstOrDefault();
+                     items.Add(new SelectListItem
+                     {
+                         Value = $"{s.Id}|{ProgramType.Qalame}",
+                         Text = $"{s.Name} - {item.QalameCourse.Name} - {item.QalameCourse.Date:yyyy-MM}"
+                     });
+                 }
+                 // A good-workmanship entry counts as a diploma when its course points to a parent
+                 // course; its Text shows that parent Course's name, so Course must be included
+                 // above.
+                 var goodWorkmanship_Diploma = s.GoodWorkmanships.FirstOrDefault(g => g.GoodWorkmanshipCourse.GoodWorkmanshipCourseId != null);
+                 if (goodWorkmanship_Diploma != null)
+                 {
+                     items.Add(new SelectListItem
+                     {
+                         Value = $"{s.Id}|{ProgramType.GoodWorkmanship_Diploma}",
+                         Text = $"{s.Name} -{ProgramType.GoodWorkmanship_Diploma}- {goodWorkmanship_Diploma.GoodWorkmanshipCourse.Course.Name} - {goodWorkmanship_Diploma.GoodWorkmanshipCourse.Date:yyyy-MM}"
+                     });
+                 }
+                 // Only standalone courses of type Course count here; an entry with a parent
+                 // course is listed as a diploma instead, so one enrolment never yields both
+                 // options.
+                 var GoodWorkmanship_Course = s.GoodWorkmanships.FirstOrDefault(g => g.GoodWorkmanshipCourse.Type == GoodWorkmanshipType.Course && g.GoodWorkmanshipCourse.GoodWorkmanshipCourseId == null);
+                 if (GoodWorkmanship_Course != null)
+                 {
+                     items.Add(new SelectListItem
+                     {
+                         Value = $"{s.Id}|{ProgramType.GoodWorkmanship_Course}",
+                         Text = $"{s.Name} -{ProgramType.GoodWorkmanship_Course}- {GoodWorkmanship_Course.GoodWorkmanshipCourse.Name} - {GoodWorkmanship_Course.GoodWorkmanshipCourse.Date:yyyy-MM}"
+                     });
+                 }
+                 var ContinueEducation = s.ContinueEducations.FirstOrDefault();
+                 if (ContinueEducation != null)
+                 {
+                     items.Add(new SelectListItem
+                     {
+                         Value = $"{s.Id}|{ProgramType.ContinueEducation}",
+                         Text = $"{s.Name} -{ProgramType.ContinueEducation}- {ContinueEducation.ContinueEducationGroup.Name} - {ContinueEducation.ContinueEducationGroup.Date:yyyy-MM}"
+                     });
+                 }
+                 var Project = s.Projects.FirstOrDefault();
+                 if (Project != null)
+                 {
+                     items.Add(new SelectListItem
+                     {
+                         Value = $"{s.Id}|{ProgramType.Project}",
+                         Text = $"{s.Name} -{ProgramType.Project}- {Project.Name} - {Project.ContractSigningDate:yyyy-MM}"
+                     });
+                 }
+                 return items;
+             }).ToList();
+            ViewBag.students = list;
+
+            if (id != null)
+            {
+                // The student stays null in the view when no row has this id.
+                ViewBag.student = await _context.Students.Where(a => a.Id == id).FirstOrDefaultAsync();
+
+                // When id is given, program.Value throws if the program parameter is missing, so
+                // the picker must always send both parts of its value.
+                await GetStudentProgramStatus(id.Value, program.Value);
+                return View();
+            }
+            ViewBag.student = null;
+            return View(new List<StudentProgramStatus>());
+        }
+
+        /// <summary>
+        /// Results go to ViewBag keys named after the programme, so the view must read the key
+        /// matching the chosen programme; other keys stay unset.
+        /// </summary>
+        public async Task GetStudentProgramStatus(int id, ProgramType program)
+        {
+            if (program == ProgramType.Qalame)
+            {
+                var qalame = await _context.Qalame.Where(a => a.StudentId == id).Include(a => a.QalameCourse).FirstOrDefaultAsync();
+                ViewBag.qalame = qalame;
+            }
+            else if (program == ProgramType.Project)
+            {
+                var Project = await _context.Project.Where(a => a.StudentId == id).Include(a => a.ProjectGroup).FirstOrDefaultAsync();
+                ViewBag.Project = Project;
+            }
+            else if (program == ProgramType.ContinueEducation)
+            {
+                var ContinueEducation = await _context.ContinueEducation.Where(a => a.StudentId == id).Include(a => a.ContinueEducationGroup).FirstOrDefaultAsync();
+                ViewBag.ContinueEducation = ContinueEducation;
+            }
+            else if (program == ProgramType.GoodWorkmanship_Course)
+            {
+                var GoodWorkmanship = await _context.GoodWorkmanship.Where(a => a.StudentId == id).Include(a => a.GoodWorkmanshipCourse).FirstOrDefaultAsync();
+                ViewBag.GoodWorkmanship = GoodWorkmanship;
+            }
+            else if (program == ProgramType.GoodWorkmanship_Diploma)
+            {
+                // Diploma loads every good-workmanship row of the student, with parent courses,
+                // while the other programmes load only the first matching row.
+                var GoodWorkmanship = await _context.GoodWorkmanship.Where(a => a.StudentId == id).Include(a => a.GoodWorkmanshipCourse).ThenInclude(a => a.Course).ToListAsync();
+                ViewBag.GoodWorkmanship_Diploma = GoodWorkmanship;
+            }
+
+        }
+    }
+}

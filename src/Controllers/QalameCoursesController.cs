@@ -1,0 +1,195 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.EntityFrameworkCore;
+using OfficeOpenXml;
+using misatix.Data;
+using misatix.Entities;
+using misatix.DTO;
+using misatix.Helpers;
+
+namespace misatix.Controllers
+{
+    public class QalameCoursesController : Controller
+    {
+        private readonly MisatixDbContext _context;
+
+        public QalameCoursesController(MisatixDbContext context)
+        {
+            _context = context;
+        }
+
+       
+        public async Task<IActionResult> Index()
+        {
+            return View(await _context.QalameCourse.ToListAsync());
+        }
+
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        public async Task<IActionResult> ExportExel(int id, IFormFile? fileExel)
+        {
+            var exists = await _context.QalameCourse.AnyAsync(a => a.Id == id);
+            if (!exists)
+            {
+                return NotFound();
+            }
+
+            if (fileExel == null || fileExel.Length == 0)
+            {
+                ModelState.AddModelError("fileExel", "الرجاء اختيار ملف Excel.");
+                return RedirectToAction("Index");
+            }
+
+            try
+            {
+                using var stream = new MemoryStream();
+                await fileExel.CopyToAsync(stream);
+
+                ExcelPackage.LicenseContext = OfficeOpenXml.LicenseContext.Commercial;
+
+                using (ExcelPackage package = new ExcelPackage(stream))
+                {
+                    // =========================
+                    // ورقة الطلبة
+                    // =========================
+                    var worksheetStudent = package.Workbook.Worksheets[0];
+                    int rowCount = worksheetStudent.Dimension.Rows;
+
+                    List<Student> studentList = new List<Student>();
+
+                    for (int row = 3; row <= rowCount; row++)
+                    {
+                        string misatix = worksheetStudent.Cells[row, 2].Text;
+
+                        if (!string.IsNullOrEmpty(misatix))
+                        {
+                            Student projectDTO = new Student
+                            {
+                                Name = worksheetStudent.Cells[row, 2].Text,
+                                Phone = worksheetStudent.Cells[row, 3].Text,
+                                Whatsapp = worksheetStudent.Cells[row, 4].Text,
+                                PhoneGuardian = worksheetStudent.Cells[row, 5].Text,
+                                Governorate = worksheetStudent.Cells[row, 6].Text,
+                                Directorate = worksheetStudent.Cells[row, 7].Text,
+                                City = worksheetStudent.Cells[row, 8].Text,
+                                DateBirth = DateHelper.TryParseDate(worksheetStudent.Cells[row, 9].Text),
+                                Job = worksheetStudent.Cells[row, 10].Text,
+                                AcademicYear = worksheetStudent.Cells[row, 11].Text,
+                                GraduationYear = worksheetStudent.Cells[row, 12].Text,
+                                Note = worksheetStudent.Cells[row, 13].Text,
+                                DateOfRegistration = DateTime.Now
+                            };
+
+                            studentList.Add(projectDTO);
+                        }
+                    }
+
+                    // =========================
+                    // ورقة المشاريع
+                    // =========================
+                    var worksheetProject = package.Workbook.Worksheets[1];
+                    int rowCount1 = worksheetProject.Dimension.Rows;
+
+                    List<Qalame> projectList = new List<Qalame>();
+
+                    for (int row = 4; row <= rowCount1; row++)
+                    {
+                        string qalamename = worksheetProject.Cells[row, 2].Text; // اسم الطالب
+                        if (!string.IsNullOrEmpty(qalamename))
+                        {
+                            string normalizedInput = ArabicHelper.NormalizeArabic(qalamename);
+
+                            Qalame project = new Qalame
+                            {
+
+                                Duties = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 3].Text),
+                                Participate = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 4].Text),
+                                Attendees = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 5].Text),
+                                Quiz = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 6].Text),
+                                Reading = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 7].Text),
+                                Exam = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 8].Text),
+                                Writing = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 9].Text),
+                                Interview = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 10].Text),
+                                FinalResult = ExcelHelper.ParseIntOrZero(worksheetProject.Cells[row, 11].Text),
+                                TotalAbsence = ExcelHelper.ParseIntOrZero(worksheetProject.Cells[row, 12].Text),
+                                QalameCourseId = id,
+                                Student = studentList.Where(a => ArabicHelper.NormalizeArabic(a.Name) == normalizedInput).First()
+
+                            };
+                            projectList.Add(project);
+                        }
+
+                    }
+                    await _context.Qalame.AddRangeAsync(projectList);
+                    await _context.SaveChangesAsync();
+                }
+
+                TempData["Success"] = "تم استيراد البيانات بنجاح.";
+                return RedirectToAction("Index","Qalame",new {id=id});
+            }
+
+            catch (Exception)
+            {
+                return RedirectToAction("Index");
+            }
+        }
+
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        public async Task<IActionResult> Create(QalameCourse qalameCourse)
+        {
+            _context.Add(qalameCourse);
+            await _context.SaveChangesAsync();
+            return RedirectToAction(nameof(Index));
+        }
+
+      
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        public async Task<IActionResult> Edit(int id, QalameCourse qalameCourse)
+        {
+            if (id != qalameCourse.Id)
+            {
+                return NotFound();
+            }
+
+            try
+            {
+                _context.Update(qalameCourse);
+                await _context.SaveChangesAsync();
+            }
+            catch (DbUpdateConcurrencyException)
+            {
+                if (!QalameCourseExists(qalameCourse.Id))
+                {
+                    return NotFound();
+                }
+                else
+                {
+                    throw;
+                }
+            }
+            return RedirectToAction(nameof(Index));
+        }
+
+        
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        public async Task<IActionResult> Delete(int id)
+        {
+            var qalameCourse = await _context.QalameCourse.FindAsync(id);
+            if (qalameCourse != null)
+            {
+                _context.QalameCourse.Remove(qalameCourse);
+            }
+
+            await _context.SaveChangesAsync();
+            return RedirectToAction(nameof(Index));
+        }
+
+        private bool QalameCourseExists(int id)
+        {
+            return _context.QalameCourse.Any(e => e.Id == id);
+        }
+    }
+}
