@@ -27,7 +27,7 @@ namespace misatix.Controllers
                       .FirstOrDefaultAsync();
 
 
-            if (type == TypeGoodWorkmanship.ByYear)
+            if (type == TypeGoodWorkmanship.Course)
             {
                 var goodWorkmanship = await _context.GoodWorkmanship.Where(a => a.GoodWorkmanshipCourseId == id).Include(a => a.GoodWorkmanshipCourse).Include(a => a.Student).ToListAsync();
                 return View(goodWorkmanship);

@@ -82,7 +82,7 @@ public class GoodWorkmanshipCoursesController : Controller
                     }
                 }
 
-                if (courseEntity.Type == TypeGoodWorkmanship.Diploma)
+                if (courseEntity.Type == TypeGoodWorkmanship.Course)
                 {
                     ExcelWorksheet worksheet = package.Workbook.Worksheets[1];
                     int rowCount = worksheet.Dimension.Rows;

@@ -10,6 +10,7 @@ using misatix.Data;
 using misatix.Entities;
 using misatix.Enums;
 using misatix.Helpers;
+using OfficeOpenXml;
 
 namespace misatix.Controllers
 {
@@ -63,7 +64,7 @@ namespace misatix.Controllers
                  // Only standalone courses of type Course count here; an entry with a parent
                  // course is listed as a diploma instead, so one enrolment never yields both
                  // options.
-                 var GoodWorkmanship_Course = s.GoodWorkmanships.FirstOrDefault(g => g.GoodWorkmanshipCourse.Type == GoodWorkmanshipType.Course && g.GoodWorkmanshipCourse.GoodWorkmanshipCourseId == null);
+                 var GoodWorkmanship_Course = s.GoodWorkmanships.FirstOrDefault(g => g.GoodWorkmanshipCourse.Type == TypeGoodWorkmanship.Course && g.GoodWorkmanshipCourse.GoodWorkmanshipCourseId == null);
                  if (GoodWorkmanship_Course != null)
                  {
                      items.Add(new SelectListItem
@@ -102,10 +103,75 @@ namespace misatix.Controllers
                 // When id is given, program.Value throws if the program parameter is missing, so
                 // the picker must always send both parts of its value.
                 await GetStudentProgramStatus(id.Value, program.Value);
-                return View();
+                return View(await GetProgramRows(id.Value));
             }
             ViewBag.student = null;
             return View(new List<StudentProgramStatus>());
+        }
+
+        /// <summary>
+        /// The rows of the Home table: one per programme, held by the student or not.
+        /// </summary>
+        private async Task<List<StudentProgramStatus>> GetProgramRows(int id)
+        {
+            var qalame = await _context.Qalame.Where(a => a.StudentId == id).Select(a => a.QalameCourse).FirstOrDefaultAsync();
+            var project = await _context.Project.Where(a => a.StudentId == id).Include(a => a.ProjectGroup).FirstOrDefaultAsync();
+            var continueEducation = await _context.ContinueEducation.Where(a => a.StudentId == id).Include(a => a.ContinueEducationGroup).FirstOrDefaultAsync();
+            var course = await _context.GoodWorkmanship.Where(a => a.StudentId == id && a.GoodWorkmanshipCourse.Type == TypeGoodWorkmanship.Course && a.GoodWorkmanshipCourse.GoodWorkmanshipCourseId == null)
+                .Select(a => a.GoodWorkmanshipCourse).FirstOrDefaultAsync();
+            var diploma = await _context.GoodWorkmanship.Where(a => a.StudentId == id && a.GoodWorkmanshipCourse.GoodWorkmanshipCourseId != null)
+                .Select(a => a.GoodWorkmanshipCourse.Course).FirstOrDefaultAsync();
+
+            StudentProgramStatus Row(ProgramType program, bool isEnrolled, string? courseName, DateTime? courseDate, string? city, string? note = null) => new StudentProgramStatus
+            {
+                Id = id,
+                ProgramName = program.ToString(),
+                IsEnrolled = isEnrolled,
+                CourseName = courseName,
+                CourseDate = courseDate,
+                City = city,
+                Note = note
+            };
+
+            return new List<StudentProgramStatus>
+            {
+                Row(ProgramType.Qalame, qalame != null, qalame?.Name, qalame?.Date, qalame?.City),
+                Row(ProgramType.Project, project != null, project?.ProjectGroup.Name, project?.ProjectGroup.Date, project?.ProjectGroup.City, project?.Note),
+                Row(ProgramType.ContinueEducation, continueEducation != null, continueEducation?.ContinueEducationGroup.Name, continueEducation?.ContinueEducationGroup.Date, continueEducation?.ContinueEducationGroup.City, continueEducation?.Note),
+                Row(ProgramType.GoodWorkmanship_Course, course != null, course?.Name, course?.Date, course?.City),
+                Row(ProgramType.GoodWorkmanship_Diploma, diploma != null, diploma?.Name, diploma?.Date, diploma?.City)
+            };
+        }
+
+        /// <summary>
+        /// The Home table of one student as a workbook.
+        /// </summary>
+        public async Task<IActionResult> ExportExcel(int id)
+        {
+            var student = await _context.Students.FindAsync(id);
+            var rows = await GetProgramRows(id);
+
+            using var package = new ExcelPackage();
+            var worksheet = package.Workbook.Worksheets.Add("Students");
+            string[] headers = { "رقم الطالب", "الاسم", "البرنامج", "مسجل", "الدورة / المجموعة", "التاريخ", "المنطقة", "ملاحظات" };
+            for (int col = 0; col < headers.Length; col++)
+            {
+                worksheet.Cells[1, col + 1].Value = headers[col];
+            }
+            for (int row = 0; row < rows.Count; row++)
+            {
+                var entry = rows[row];
+                worksheet.Cells[row + 2, 1].Value = entry.Id;
+                worksheet.Cells[row + 2, 2].Value = student?.Name;
+                worksheet.Cells[row + 2, 3].Value = entry.ProgramName;
+                worksheet.Cells[row + 2, 4].Value = entry.IsEnrolled ? "نعم" : "لا";
+                worksheet.Cells[row + 2, 5].Value = entry.CourseName;
+                worksheet.Cells[row + 2, 6].Value = entry.CourseDate?.ToString("yyyy-MM-dd");
+                worksheet.Cells[row + 2, 7].Value = entry.City;
+                worksheet.Cells[row + 2, 8].Value = entry.Note;
+            }
+
+            return File(package.GetAsByteArray(), "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", "StudentsReport.xlsx");
         }
 
         /// <summary>

@@ -8,7 +8,6 @@ using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using OfficeOpenXml;
 using misatix.Data;
-using misatix.DTO;
 using misatix.Entities;
 using misatix.Helpers;
 

@@ -4,7 +4,6 @@ using Microsoft.EntityFrameworkCore;
 using OfficeOpenXml;
 using misatix.Data;
 using misatix.Entities;
-using misatix.DTO;
 using misatix.Helpers;
 
 namespace misatix.Controllers

@@ -1,14 +1,18 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc.Razor;
+using Microsoft.AspNetCore.Mvc.Razor.Internal;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using misatix.Helpers;
 
 namespace misatix.Pages.Home
 {
-    internal sealed partial class Views_Home_Index : RazorPage<IEnumerable<StudentProgramStatus>>
+    internal abstract partial class Views_Home_Index : RazorPage<IEnumerable<StudentProgramStatus>>
     {
-        private Task WriteStudentSelect()
+        [RazorInject]
+        public IHtmlHelper Html { get; set; }
+
+        protected Task WriteStudentSelect()
         {
             WriteLiteral("\r\n                        ");
             Write(Html.AntiForgeryToken());
