@@ -73,15 +73,19 @@ public static class Site
         return await client.PostAsync(action, new FormUrlEncodedContent(values));
     }
 
-    /// <summary>Posts a workbook (or no file) to an import action, from the list page's form.</summary>
-    public static async Task<HttpResponseMessage> Import(this HttpClient client, string formPage, string action, byte[]? workbook)
+    /// <summary>
+    /// Posts a workbook (or no file) to an import action, from the list page's form; returns the
+    /// path it lands on and that page's HTML.
+    /// </summary>
+    public static async Task<(string Path, string Html)> Import(this HttpClient client, string formPage, string action, byte[]? workbook)
     {
         var content = new MultipartFormDataContent { { new StringContent(App.Token(await client.GetStringAsync(formPage))), "__RequestVerificationToken" } };
         if (workbook != null)
         {
             content.Add(new ByteArrayContent(workbook), "fileExel", "import.xlsx");
         }
-        return await client.PostAsync(action, content);
+        var response = await client.PostAsync(action, content);
+        return (response.RequestMessage!.RequestUri!.AbsolutePath, WebUtility.HtmlDecode(await response.Content.ReadAsStringAsync()));
     }
 
     /// <summary>
