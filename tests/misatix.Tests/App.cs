@@ -28,6 +28,15 @@ public class App : WebApplicationFactory<Program>
         return work(scope.ServiceProvider.GetRequiredService<MisatixDbContext>());
     }
 
+    /// <summary>Saves new entities (with what they reference) and hands the first back.</summary>
+    public T Add<T>(T entity, params object[] more) where T : class => Db(db =>
+    {
+        db.Add(entity);
+        db.AddRange(more);
+        db.SaveChanges();
+        return entity;
+    });
+
     /// <summary>A client that registered through the Identity pages and is signed in.</summary>
     public async Task<HttpClient> SignedIn()
     {

@@ -9,13 +9,7 @@ public class ContinueEducationTests : IClassFixture<App>
 
     public ContinueEducationTests(App app) => this.app = app;
 
-    private int Group() => app.Db(db =>
-    {
-        var group = new ContinueEducationGroup { Name = "محو أمية", Date = new DateTime(2024, 3, 1) };
-        db.Add(group);
-        db.SaveChanges();
-        return group.Id;
-    });
+    private int Group() => app.Add(new ContinueEducationGroup { Name = "محو أمية", Date = new DateTime(2024, 3, 1) }).Id;
 
     [Fact]
     public async Task ImportAddsMembersAndLevels()

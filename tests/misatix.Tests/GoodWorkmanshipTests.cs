@@ -9,13 +9,7 @@ public class GoodWorkmanshipTests : IClassFixture<App>
 
     public GoodWorkmanshipTests(App app) => this.app = app;
 
-    private int Course(string name, TypeGoodWorkmanship type) => app.Db(db =>
-    {
-        var course = new GoodWorkmanshipCourse { Name = name, Date = new DateTime(2024, 3, 1), Type = type };
-        db.Add(course);
-        db.SaveChanges();
-        return course.Id;
-    });
+    private int Course(string name, TypeGoodWorkmanship type) => app.Add(new GoodWorkmanshipCourse { Name = name, Date = new DateTime(2024, 3, 1), Type = type }).Id;
 
     private static byte[] Diploma(string secondName) => Site.Workbook(
         new[] { Site.Student("سعاد", "741"), Site.Student("نوال", "742") },

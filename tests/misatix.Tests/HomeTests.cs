@@ -11,14 +11,13 @@ public class HomeTests : IClassFixture<App>
     public HomeTests(App app) => this.app = app;
 
     /// <summary>A student holding a Qalame course and a project.</summary>
-    private int Student(string name) => app.Db(db =>
+    private int Student(string name)
     {
         var student = new Student { Name = name, Phone = "790" };
-        db.Add(new Qalame { Student = student, Duties = 8, FinalResult = 77, QalameCourse = new QalameCourse { Name = "قلمي الأولى", Date = new DateTime(2024, 2, 1), City = "صنعاء" } });
-        db.Add(new Project { Student = student, Name = "مخبز", Required = "فرن", SponsorName = "الداعم", Note = "متابعة", ProjectGroup = new ProjectGroup { Name = "قروض", Date = new DateTime(2024, 5, 1) } });
-        db.SaveChanges();
-        return student.Id;
-    });
+        return app.Add(student,
+            new Qalame { Student = student, Duties = 8, FinalResult = 77, QalameCourse = new QalameCourse { Name = "قلمي الأولى", Date = new DateTime(2024, 2, 1), City = "صنعاء" } },
+            new Project { Student = student, Name = "مخبز", Required = "فرن", SponsorName = "الداعم", Note = "متابعة", ProjectGroup = new ProjectGroup { Name = "قروض", Date = new DateTime(2024, 5, 1) } }).Id;
+    }
 
     [Fact]
     public async Task PickerListsStudentOncePerProgramme()

@@ -9,13 +9,7 @@ public class ProjectTests : IClassFixture<App>
 
     public ProjectTests(App app) => this.app = app;
 
-    private int Group() => app.Db(db =>
-    {
-        var group = new ProjectGroup { Name = "قروض", Date = new DateTime(2024, 3, 1) };
-        db.Add(group);
-        db.SaveChanges();
-        return group.Id;
-    });
+    private int Group() => app.Add(new ProjectGroup { Name = "قروض", Date = new DateTime(2024, 3, 1) }).Id;
 
     private static byte[] Workbook(string date) => Site.Workbook(
         new[] { Site.Student("خالد عمر", "711"), Site.Student("مريم حسن", "712") },

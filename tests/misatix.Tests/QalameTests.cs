@@ -9,13 +9,7 @@ public class QalameTests : IClassFixture<App>
 
     public QalameTests(App app) => this.app = app;
 
-    private int Course() => app.Db(db =>
-    {
-        var course = new QalameCourse { Name = "قلمي", Date = new DateTime(2024, 3, 1) };
-        db.Add(course);
-        db.SaveChanges();
-        return course.Id;
-    });
+    private int Course() => app.Add(new QalameCourse { Name = "قلمي", Date = new DateTime(2024, 3, 1) }).Id;
 
     [Fact]
     public async Task ImportAddsStudentsAndMarks()

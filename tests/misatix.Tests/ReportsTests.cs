@@ -15,31 +15,26 @@ public class ReportsTests : IClassFixture<ReportsTests.Seeded>
     {
         public Seeded()
         {
-            Db(db =>
-            {
-                var first = new Student { Name = "أ", Governorate = "G1", Directorate = "D1", City = "C1" };
-                var second = new Student { Name = "ب", Governorate = "G2", Directorate = "D1", City = "C2" };
-                var unknown = new Student { Name = "ج" };
-                DateTime Day(int year, int month, int day) => new DateTime(year, month, day);
-                var qalame = new QalameCourse { Date = Day(2024, 1, 1) };
-                var later = new QalameCourse { Date = Day(2025, 1, 1) };
-                var group = new ProjectGroup { Name = "p", Date = Day(2024, 12, 31) };
-                var earlier = new ProjectGroup { Name = "p", Date = Day(2023, 12, 31) };
-                var continueEducation = new ContinueEducationGroup { Date = Day(2024, 6, 1) };
-                var course = new GoodWorkmanshipCourse { Date = Day(2024, 6, 1), Type = TypeGoodWorkmanship.Course };
-                var laterCourse = new GoodWorkmanshipCourse { Date = Day(2025, 6, 1), Type = TypeGoodWorkmanship.Course };
-                db.AddRange(
-                    new Qalame { Student = first, QalameCourse = qalame },
-                    new Qalame { Student = unknown, QalameCourse = qalame },
-                    new Qalame { Student = second, QalameCourse = later },
-                    new Project { Student = second, ProjectGroup = group, Name = "n", Required = "r", SponsorName = "s" },
-                    new Project { Student = first, ProjectGroup = earlier, Name = "n", Required = "r", SponsorName = "s" },
-                    new ContinueEducation { Student = first, ContinueEducationGroup = continueEducation },
-                    new ContinueEducation { Student = second, ContinueEducationGroup = continueEducation },
-                    new GoodWorkmanship { Student = unknown, GoodWorkmanshipCourse = course },
-                    new GoodWorkmanship { Student = first, GoodWorkmanshipCourse = laterCourse });
-                return db.SaveChanges();
-            });
+            var first = new Student { Name = "أ", Governorate = "G1", Directorate = "D1", City = "C1" };
+            var second = new Student { Name = "ب", Governorate = "G2", Directorate = "D1", City = "C2" };
+            var unknown = new Student { Name = "ج" };
+            DateTime Day(int year, int month, int day) => new DateTime(year, month, day);
+            var qalame = new QalameCourse { Date = Day(2024, 1, 1) };
+            var later = new QalameCourse { Date = Day(2025, 1, 1) };
+            var group = new ProjectGroup { Name = "p", Date = Day(2024, 12, 31) };
+            var earlier = new ProjectGroup { Name = "p", Date = Day(2023, 12, 31) };
+            var continueEducation = new ContinueEducationGroup { Date = Day(2024, 6, 1) };
+            var course = new GoodWorkmanshipCourse { Date = Day(2024, 6, 1), Type = TypeGoodWorkmanship.Course };
+            var laterCourse = new GoodWorkmanshipCourse { Date = Day(2025, 6, 1), Type = TypeGoodWorkmanship.Course };
+            Add(new Qalame { Student = first, QalameCourse = qalame },
+                new Qalame { Student = unknown, QalameCourse = qalame },
+                new Qalame { Student = second, QalameCourse = later },
+                new Project { Student = second, ProjectGroup = group, Name = "n", Required = "r", SponsorName = "s" },
+                new Project { Student = first, ProjectGroup = earlier, Name = "n", Required = "r", SponsorName = "s" },
+                new ContinueEducation { Student = first, ContinueEducationGroup = continueEducation },
+                new ContinueEducation { Student = second, ContinueEducationGroup = continueEducation },
+                new GoodWorkmanship { Student = unknown, GoodWorkmanshipCourse = course },
+                new GoodWorkmanship { Student = first, GoodWorkmanshipCourse = laterCourse });
         }
     }
 
