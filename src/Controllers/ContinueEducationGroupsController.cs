@@ -31,7 +31,7 @@ namespace misatix.Controllers
 
             if (fileExel == null || fileExel.Length == 0)
             {
-                ModelState.AddModelError("fileExel", "الرجاء اختيار ملف Excel.");
+                TempData["Error"] = "الرجاء اختيار ملف Excel.";
                 return RedirectToAction("Index");
             }
             try
@@ -135,6 +135,7 @@ namespace misatix.Controllers
             }
             catch (System.Exception e)
             {
+                TempData["Error"] = "تعذر استيراد البيانات. تحقق من الملف ومن أن كل اسم في الورقة الثانية موجود في ورقة الطلبة.";
                 return RedirectToAction("Index");
             }
         }

@@ -40,7 +40,7 @@ namespace misatix.Controllers
                         .Where(a => a.GoodWorkmanshipCourseId == id)
                         .Select(a => a.Id)
                         .ToListAsync();
-                var goodWorkmanship = await _context.GoodWorkmanship.Where(a => ids.Contains(a.GoodWorkmanshipCourseId)).Include(a => a.GoodWorkmanshipCourse).Include(a => a.Student).ToListAsync();
+                var goodWorkmanship = await _context.GoodWorkmanship.Where(a => a.GoodWorkmanshipCourseId == id || ids.Contains(a.GoodWorkmanshipCourseId)).Include(a => a.GoodWorkmanshipCourse).Include(a => a.Student).ToListAsync();
                 return View(goodWorkmanship);
 
             }

@@ -102,7 +102,7 @@ public class GoodWorkmanshipCoursesController : Controller
                                 Result = ExcelHelper.ParseIntOrZero(worksheet.Cells[row, 6].Text),
                                 Absence = worksheet.Cells[row, 7].Text,
                                 GoodWorkmanshipCourseId = id,
-                                Student = students.Where(a => a.Name == name).First()
+                                Student = students.Where(a => ArabicHelper.NormalizeArabic(a.Name) == ArabicHelper.NormalizeArabic(name)).First()
                             };
 
                             goodWorkmanshipList.Add(goodWorkmanship);
@@ -136,6 +136,8 @@ public class GoodWorkmanshipCoursesController : Controller
                             for (int row = 4; row <= rowCount; row++)
                             {
                                 var name = worksheet.Cells[row, 2].Text;
+                                if (string.IsNullOrEmpty(name))
+                                    continue;
                                 var normalizedInput = ArabicHelper.NormalizeArabic(name);
                                 var student = students.First(b => ArabicHelper.NormalizeArabic(b.Name) == normalizedInput);
 
@@ -172,6 +174,7 @@ public class GoodWorkmanshipCoursesController : Controller
                     {
                         _context.Students.RemoveRange(students);
                         _context.SaveChanges();
+                        throw;
                     }
                 }
 
@@ -181,10 +184,11 @@ public class GoodWorkmanshipCoursesController : Controller
             }
             catch (Exception)
             {
+                TempData["Error"] = "تعذر استيراد البيانات. تحقق من الملف ومن أن كل اسم في الورقة الثانية موجود في ورقة الطلبة.";
                 return RedirectToAction(nameof(Index));
             }
         }
-        ModelState.AddModelError("fileExel", "الرجاء اختيار ملف Excel.");
+        TempData["Error"] = "الرجاء اختيار ملف Excel.";
         return RedirectToAction(nameof(Index));
     }
 

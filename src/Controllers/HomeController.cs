@@ -100,9 +100,9 @@ namespace misatix.Controllers
                 // The student stays null in the view when no row has this id.
                 ViewBag.student = await _context.Students.Where(a => a.Id == id).FirstOrDefaultAsync();
 
-                // When id is given, program.Value throws if the program parameter is missing, so
-                // the picker must always send both parts of its value.
-                await GetStudentProgramStatus(id.Value, program.Value);
+                // The chosen programme's record is loaded only when a valid programme is given.
+                if (program != null)
+                    await GetStudentProgramStatus(id.Value, program.Value);
                 return View(await GetProgramRows(id.Value));
             }
             ViewBag.student = null;
@@ -197,7 +197,7 @@ namespace misatix.Controllers
             }
             else if (program == ProgramType.GoodWorkmanship_Course)
             {
-                var GoodWorkmanship = await _context.GoodWorkmanship.Where(a => a.StudentId == id).Include(a => a.GoodWorkmanshipCourse).FirstOrDefaultAsync();
+                var GoodWorkmanship = await _context.GoodWorkmanship.Where(a => a.StudentId == id && a.GoodWorkmanshipCourse.Type == TypeGoodWorkmanship.Course && a.GoodWorkmanshipCourse.GoodWorkmanshipCourseId == null).Include(a => a.GoodWorkmanshipCourse).FirstOrDefaultAsync();
                 ViewBag.GoodWorkmanship = GoodWorkmanship;
             }
             else if (program == ProgramType.GoodWorkmanship_Diploma)

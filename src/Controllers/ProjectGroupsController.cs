@@ -39,7 +39,7 @@ namespace misatix.Controllers
 
             if (fileExel == null || fileExel.Length == 0)
             {
-                ModelState.AddModelError("fileExel", "الرجاء اختيار ملف Excel.");
+                TempData["Error"] = "الرجاء اختيار ملف Excel.";
                 return RedirectToAction("Index");
             }
 
@@ -106,7 +106,7 @@ namespace misatix.Controllers
                             {
                                
                                 Name = worksheetProject.Cells[row, 3].Text,
-                                ContractSigningDate = Convert.ToDateTime(worksheetProject.Cells[row, 4].Text),
+                                ContractSigningDate = DateHelper.TryParseDate(worksheetProject.Cells[row, 4].Text),
                                 Required = worksheetProject.Cells[row, 5].Text,
                                 SponsorName = worksheetProject.Cells[row, 6].Text,
                                 LoanAmount = ExcelHelper.ParseIntOrZero(worksheetProject.Cells[row, 7].Text),
@@ -130,6 +130,7 @@ namespace misatix.Controllers
 
             catch (Exception)
             {
+                TempData["Error"] = "تعذر استيراد البيانات. تحقق من الملف ومن أن كل اسم في الورقة الثانية موجود في ورقة الطلبة.";
                 return RedirectToAction("Index");
             }
         }

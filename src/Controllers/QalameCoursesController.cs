@@ -35,7 +35,7 @@ namespace misatix.Controllers
 
             if (fileExel == null || fileExel.Length == 0)
             {
-                ModelState.AddModelError("fileExel", "الرجاء اختيار ملف Excel.");
+                TempData["Error"] = "الرجاء اختيار ملف Excel.";
                 return RedirectToAction("Index");
             }
 
@@ -129,6 +129,7 @@ namespace misatix.Controllers
 
             catch (Exception)
             {
+                TempData["Error"] = "تعذر استيراد البيانات. تحقق من الملف ومن أن كل اسم في الورقة الثانية موجود في ورقة الطلبة.";
                 return RedirectToAction("Index");
             }
         }

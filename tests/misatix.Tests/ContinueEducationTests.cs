@@ -31,6 +31,18 @@ public class ContinueEducationTests : IClassFixture<App>
     }
 
     [Fact]
+    public async Task ImportWithUnknownNameAddsNothingAndSaysSo()
+    {
+        var client = await app.SignedIn();
+        var id = Group();
+        var workbook = Site.Workbook(new[] { Site.Student("عبدالله", "721") }, new[] { new[] { "غريب", "ناجح" } });
+        var (path, html) = await client.Import("/ContinueEducationGroups", $"/ContinueEducationGroups/ExportExel/{id}", workbook);
+        Assert.Equal("/ContinueEducationGroups", path);
+        Assert.Contains("تعذر استيراد البيانات", html);
+        Assert.Equal(0, app.Db(db => db.ContinueEducation.Count(a => a.ContinueEducationGroupId == id)));
+    }
+
+    [Fact]
     public async Task AddAndEditMember()
     {
         var client = await app.SignedIn();

@@ -16,7 +16,8 @@ public class GoodWorkmanshipTests : IClassFixture<App>
         new[]
         {
             new[] { "سعاد", "10", "30", "60", "100", "0", "8", "20", "40", "68", "3" },
-            new[] { secondName, "9", "25", "50", "84", "1", "7", "21", "41", "69", "2" }
+            new[] { secondName, "9", "25", "50", "84", "1", "7", "21", "41", "69", "2" },
+            new[] { "", "19", "55", "110", "184", "1", "15", "41", "81", "137", "5" }
         },
         new[] { "", "خياطة", "", "", "", "", "تطريز" });
 
@@ -26,15 +27,20 @@ public class GoodWorkmanshipTests : IClassFixture<App>
         var client = await app.SignedIn();
         var id = Course("دورة الكهرباء", TypeGoodWorkmanship.Course);
         var workbook = Site.Workbook(
-            new[] { Site.Student("ياسر", "751"), Site.Student("وليد", "752") },
-            new[] { new[] { "ياسر", "9", "25", "50", "84", "2" }, new[] { "وليد", "8", "20", "45", "73", "" } });
+            new[] { Site.Student("ياسر", "751"), Site.Student("أسامة", "752") },
+            new[] { new[] { "ياسر", "9", "25", "50", "84", "2" }, new[] { "اسامه", "8", "20", "45", "73", "" } });
         var (path, html) = await client.Import("/GoodWorkmanshipCourses", $"/GoodWorkmanshipCourses/ExportExel/{id}", workbook);
 
         Assert.Equal($"/GoodWorkmanship/Index/{id}", path);
         Assert.Contains("تم استيراد البيانات بنجاح.", html);
         Assert.Contains("<td>ياسر</td>", html);
         Assert.Contains("<td>73</td>", html);
+        Assert.Contains("<td>أسامة</td>", html);
         Assert.Contains("data-program=\"GoodWorkmanship_Course\">ياسر -GoodWorkmanship_Course- دورة الكهرباء", await client.Page("/"));
+
+        // A course later made a diploma still shows its own marks.
+        await client.Submit("/GoodWorkmanshipCourses", $"/GoodWorkmanshipCourses/Edit/{id}", ("Id", id.ToString()), ("Name", "دورة الكهرباء"), ("Date", "2024-03-01"), ("Type", "1"));
+        Assert.Contains("<td>ياسر</td>", await client.Page($"/GoodWorkmanship/Index/{id}"));
     }
 
     [Fact]
@@ -77,7 +83,10 @@ public class GoodWorkmanshipTests : IClassFixture<App>
         var client = await app.SignedIn();
         var id = Course("دبلوم الحلويات", TypeGoodWorkmanship.Diploma);
         var students = app.Db(db => db.Students.Count());
-        await client.Import("/GoodWorkmanshipCourses", $"/GoodWorkmanshipCourses/ExportExel/{id}", Diploma("غير موجود"));
+        var (path, html) = await client.Import("/GoodWorkmanshipCourses", $"/GoodWorkmanshipCourses/ExportExel/{id}", Diploma("غير موجود"));
+        Assert.Equal("/GoodWorkmanshipCourses", path);
+        Assert.Contains("تعذر استيراد البيانات", html);
+        Assert.DoesNotContain("تم استيراد البيانات بنجاح.", html);
         Assert.Equal(students, app.Db(db => db.Students.Count()));
         Assert.False(app.Db(db => db.GoodWorkmanshipCourse.Any(a => a.GoodWorkmanshipCourseId == id)));
     }

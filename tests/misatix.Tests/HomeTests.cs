@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using misatix.Entities;
+using misatix.Enums;
 using OfficeOpenXml;
 
 namespace misatix.Tests;
@@ -42,6 +43,17 @@ public class HomeTests : IClassFixture<App>
         Assert.Equal(new[] { ("Qalame", "approved"), ("Project", "approved"), ("ContinueEducation", "denied"), ("GoodWorkmanship_Course", "denied"), ("GoodWorkmanship_Diploma", "denied") }, rows);
         Assert.Contains("<td>قلمي الأولى</td>", html);
         Assert.Contains("<td>متابعة</td>", html);
+    }
+
+    [Fact]
+    public async Task ChoosingCourseShowsTheStandaloneCourseNotTheDiploma()
+    {
+        var client = await app.SignedIn();
+        var student = new Student { Name = "وفاء", Phone = "791" };
+        var diploma = new GoodWorkmanshipCourse { Name = "دبلوم", Date = new DateTime(2024, 1, 1), Type = TypeGoodWorkmanship.Diploma };
+        var id = app.Add(student, new GoodWorkmanship { Student = student, Duties = 11, GoodWorkmanshipCourse = new GoodWorkmanshipCourse { Name = "تطريز", Date = diploma.Date, Course = diploma } }).Id;
+        app.Add(new GoodWorkmanship { StudentId = id, Duties = 22, GoodWorkmanshipCourse = new GoodWorkmanshipCourse { Name = "كهرباء", Date = new DateTime(2024, 2, 1) } });
+        Assert.Contains("name=\"Duties\" value=\"22\"", await client.Page($"/?id={id}&program=GoodWorkmanship_Course"));
     }
 
     [Fact]

@@ -35,12 +35,24 @@ public class ProjectTests : IClassFixture<App>
     }
 
     [Fact]
-    public async Task ImportWithEmptyContractDateAddsNothing()
+    public async Task ImportWithEmptyContractDateKeepsTheProjects()
     {
         var client = await app.SignedIn();
         var id = Group();
         var (path, _) = await client.Import("/ProjectGroups", $"/ProjectGroups/ExportExel/{id}", Workbook(""));
+        Assert.Equal($"/Project/Index/{id}", path);
+        Assert.Equal(2, app.Db(db => db.Project.Count(a => a.ProjectGroupId == id && a.ContractSigningDate == null)));
+    }
+
+    [Fact]
+    public async Task ImportWithUnknownNameAddsNothingAndSaysSo()
+    {
+        var client = await app.SignedIn();
+        var id = Group();
+        var workbook = Site.Workbook(new[] { Site.Student("خالد عمر", "711") }, new[] { new[] { "سعيد", "خياطة", "2024-05-01", "ماكينة", "الداعم", "5000", "" } });
+        var (path, html) = await client.Import("/ProjectGroups", $"/ProjectGroups/ExportExel/{id}", workbook);
         Assert.Equal("/ProjectGroups", path);
+        Assert.Contains("تعذر استيراد البيانات", html);
         Assert.Equal(0, app.Db(db => db.Project.Count(a => a.ProjectGroupId == id)));
     }
 

@@ -40,6 +40,18 @@ public class QalameTests : IClassFixture<App>
     }
 
     [Fact]
+    public async Task ImportWithUnknownNameAddsNothingAndSaysSo()
+    {
+        var client = await app.SignedIn();
+        var id = Course();
+        var workbook = Site.Workbook(new[] { Site.Student("أحمد علي", "777") }, new[] { new[] { "احمد علي", "8" }, new[] { "سالم", "9" } });
+        var (path, html) = await client.Import("/QalameCourses", $"/QalameCourses/ExportExel/{id}", workbook);
+        Assert.Equal("/QalameCourses", path);
+        Assert.Contains("تعذر استيراد البيانات", html);
+        Assert.Equal(0, app.Db(db => db.Qalame.Count(a => a.QalameCourseId == id)));
+    }
+
+    [Fact]
     public async Task AddAndEditMember()
     {
         var client = await app.SignedIn();
