@@ -66,7 +66,7 @@ namespace misatix.Controllers
 
                         if (!string.IsNullOrEmpty(misatix))
                         {
-                            Student projectDTO = new Student
+                            Student student = new Student
                             {
                                 Name = worksheetStudent.Cells[row, 2].Text,
                                 Phone = worksheetStudent.Cells[row, 3].Text,
@@ -83,7 +83,7 @@ namespace misatix.Controllers
                                 DateOfRegistration = DateTime.Now
                             };
 
-                            studentList.Add(projectDTO);
+                            studentList.Add(student);
                         }
                     }
 
@@ -97,10 +97,10 @@ namespace misatix.Controllers
 
                     for (int row = 4; row <= rowCount1; row++)
                     {
-                        string projectname = worksheetProject.Cells[row, 2].Text; // اسم الطالب
-                        if (!string.IsNullOrEmpty(projectname))
+                        string studentName = worksheetProject.Cells[row, 2].Text; // اسم الطالب
+                        if (!string.IsNullOrEmpty(studentName))
                         {
-                            string normalizedInput = ArabicHelper.NormalizeArabic(projectname);
+                            string normalizedInput = ArabicHelper.NormalizeArabic(studentName);
 
                             Project project = new Project
                             {

@@ -62,7 +62,7 @@ namespace misatix.Controllers
 
                         if (!string.IsNullOrEmpty(misatix))
                         {
-                            Student projectDTO = new Student
+                            Student student = new Student
                             {
                                 Name = worksheetStudent.Cells[row, 2].Text,
                                 Phone = worksheetStudent.Cells[row, 3].Text,
@@ -79,47 +79,47 @@ namespace misatix.Controllers
                                 DateOfRegistration = DateTime.Now
                             };
 
-                            studentList.Add(projectDTO);
+                            studentList.Add(student);
                         }
                     }
 
                     // =========================
-                    // ورقة المشاريع
+                    // ورقة الدرجات
                     // =========================
-                    var worksheetProject = package.Workbook.Worksheets[1];
-                    int rowCount1 = worksheetProject.Dimension.Rows;
+                    var worksheetQalame = package.Workbook.Worksheets[1];
+                    int rowCount1 = worksheetQalame.Dimension.Rows;
 
-                    List<Qalame> projectList = new List<Qalame>();
+                    List<Qalame> qalameList = new List<Qalame>();
 
                     for (int row = 4; row <= rowCount1; row++)
                     {
-                        string qalamename = worksheetProject.Cells[row, 2].Text; // اسم الطالب
+                        string qalamename = worksheetQalame.Cells[row, 2].Text; // اسم الطالب
                         if (!string.IsNullOrEmpty(qalamename))
                         {
                             string normalizedInput = ArabicHelper.NormalizeArabic(qalamename);
 
-                            Qalame project = new Qalame
+                            Qalame qalame = new Qalame
                             {
 
-                                Duties = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 3].Text),
-                                Participate = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 4].Text),
-                                Attendees = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 5].Text),
-                                Quiz = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 6].Text),
-                                Reading = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 7].Text),
-                                Exam = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 8].Text),
-                                Writing = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 9].Text),
-                                Interview = ExcelHelper.ParseNullableInt(worksheetProject.Cells[row, 10].Text),
-                                FinalResult = ExcelHelper.ParseIntOrZero(worksheetProject.Cells[row, 11].Text),
-                                TotalAbsence = ExcelHelper.ParseIntOrZero(worksheetProject.Cells[row, 12].Text),
+                                Duties = ExcelHelper.ParseNullableInt(worksheetQalame.Cells[row, 3].Text),
+                                Participate = ExcelHelper.ParseNullableInt(worksheetQalame.Cells[row, 4].Text),
+                                Attendees = ExcelHelper.ParseNullableInt(worksheetQalame.Cells[row, 5].Text),
+                                Quiz = ExcelHelper.ParseNullableInt(worksheetQalame.Cells[row, 6].Text),
+                                Reading = ExcelHelper.ParseNullableInt(worksheetQalame.Cells[row, 7].Text),
+                                Exam = ExcelHelper.ParseNullableInt(worksheetQalame.Cells[row, 8].Text),
+                                Writing = ExcelHelper.ParseNullableInt(worksheetQalame.Cells[row, 9].Text),
+                                Interview = ExcelHelper.ParseNullableInt(worksheetQalame.Cells[row, 10].Text),
+                                FinalResult = ExcelHelper.ParseIntOrZero(worksheetQalame.Cells[row, 11].Text),
+                                TotalAbsence = ExcelHelper.ParseIntOrZero(worksheetQalame.Cells[row, 12].Text),
                                 QalameCourseId = id,
                                 Student = studentList.Where(a => ArabicHelper.NormalizeArabic(a.Name) == normalizedInput).First()
 
                             };
-                            projectList.Add(project);
+                            qalameList.Add(qalame);
                         }
 
                     }
-                    await _context.Qalame.AddRangeAsync(projectList);
+                    await _context.Qalame.AddRangeAsync(qalameList);
                     await _context.SaveChangesAsync();
                 }
 
