@@ -26,8 +26,8 @@ namespace misatix.Controllers
         [HttpPost]
         public async Task<IActionResult> ExportExel(int id, IFormFile fileExel)
         {
-            var group = await _context.ContinueEducationGroup.AnyAsync(a => a.Id == id);
-            if (!group) { return NotFound(); }
+            var exists = await _context.ContinueEducationGroup.AnyAsync(a => a.Id == id);
+            if (!exists) { return NotFound(); }
 
             if (fileExel == null || fileExel.Length == 0)
             {
@@ -50,8 +50,8 @@ namespace misatix.Controllers
 
                         for (int row = 3; row <= rowCount; row++)
                         {
-                            var worksheet1name = worksheet1.Cells[row, 2].Text;
-                            if (!string.IsNullOrEmpty(worksheet1name))
+                            var studentName = worksheet1.Cells[row, 2].Text;
+                            if (!string.IsNullOrEmpty(studentName))
                             {
                                 var student = new Student
                                 {
@@ -133,7 +133,7 @@ namespace misatix.Controllers
                 TempData["Success"] = "تم استيراد البيانات بنجاح.";
                 return RedirectToAction("Index", "ContinueEducation", new { id = id });
             }
-            catch (System.Exception e)
+            catch (Exception)
             {
                 TempData["Error"] = "تعذر استيراد البيانات. تحقق من الملف ومن أن كل اسم في الورقة الثانية موجود في ورقة الطلبة.";
                 return RedirectToAction("Index");

@@ -58,8 +58,8 @@ public class GoodWorkmanshipCoursesController : Controller
                 var students = new List<Student>();
                 for (int row = 3; row <= rowCountStudent; row++)
                 {
-                    var NameOrDataEmpty = worksheetStudent.Cells[row, 2].Text;
-                    if (!string.IsNullOrEmpty(NameOrDataEmpty))
+                    var studentName = worksheetStudent.Cells[row, 2].Text;
+                    if (!string.IsNullOrEmpty(studentName))
                     {
                         var student = new Student()
                         {
@@ -128,8 +128,8 @@ public class GoodWorkmanshipCoursesController : Controller
 
                         for (int col = 0; col < colCount; col += 5)
                         {
-                            var coursteName = worksheet.Cells[2, col + 3].Text;
-                            if (string.IsNullOrEmpty(coursteName))
+                            var courseName = worksheet.Cells[2, col + 3].Text;
+                            if (string.IsNullOrEmpty(courseName))
                                 continue;
 
                             goodWorkmanshipList = new();
@@ -159,7 +159,7 @@ public class GoodWorkmanshipCoursesController : Controller
 
                             goodWorkmanshipCourseList.Add(new GoodWorkmanshipCourse()
                             {
-                                Name = coursteName,
+                                Name = courseName,
                                 GoodWorkmanshipCourseId = id,
                                 Date = courseEntity.Date,
                                 GoodWorkmanship = goodWorkmanshipList,
