@@ -93,10 +93,10 @@ namespace misatix.Controllers
 
                     for (int row = 4; row <= rowCount1; row++)
                     {
-                        string qalamename = worksheetQalame.Cells[row, 2].Text; // اسم الطالب
-                        if (!string.IsNullOrEmpty(qalamename))
+                        string studentName = worksheetQalame.Cells[row, 2].Text; // اسم الطالب
+                        if (!string.IsNullOrEmpty(studentName))
                         {
-                            string normalizedInput = ArabicHelper.NormalizeArabic(qalamename);
+                            string normalizedInput = ArabicHelper.NormalizeArabic(studentName);
 
                             Qalame qalame = new Qalame
                             {
